@@ -328,7 +328,7 @@ namespace Equitunes
                          )
                         )
                     {
-                        cellGrid.startMovement(cellGrid.selectedCellIndex / Cell.BARS_AMOUNT, Cell.RIGHT);
+                        cellGrid.startMovement(cellGrid.selectedCellIndex / CellGrid.GRID_COLUMNS, CellGrid.MOVEMENT_LEFT);
                         ScreenManager.AudioManager.playFX("cellShift");
                     }
                     if (gamePadState.ThumbSticks.Right.X > 0f ||
@@ -338,7 +338,7 @@ namespace Equitunes
                          )
                         )
                     {
-                        cellGrid.startMovement(cellGrid.selectedCellIndex / Cell.BARS_AMOUNT, Cell.LEFT);
+                        cellGrid.startMovement(cellGrid.selectedCellIndex / CellGrid.GRID_COLUMNS, CellGrid.MOVEMENT_RIGHT);
                         ScreenManager.AudioManager.playFX("cellShift");
                     }
                     if (gamePadState.ThumbSticks.Right.Y > 0f ||
@@ -348,7 +348,7 @@ namespace Equitunes
                          )
                         )
                     {
-                        cellGrid.startMovement(cellGrid.selectedCellIndex % Cell.BARS_AMOUNT, Cell.DOWN);
+                        cellGrid.startMovement(cellGrid.selectedCellIndex % CellGrid.GRID_COLUMNS, CellGrid.MOVEMENT_UP);
                         ScreenManager.AudioManager.playFX("cellShift");
                     }
                     if (gamePadState.ThumbSticks.Right.Y < 0f ||
@@ -358,7 +358,7 @@ namespace Equitunes
                         )
                        )
                     {
-                        cellGrid.startMovement(cellGrid.selectedCellIndex % Cell.BARS_AMOUNT, Cell.UP);
+                        cellGrid.startMovement(cellGrid.selectedCellIndex % CellGrid.GRID_COLUMNS, CellGrid.MOVEMENT_DOWN);
                         ScreenManager.AudioManager.playFX("cellShift");
                     }
                 }
@@ -369,7 +369,7 @@ namespace Equitunes
                     // aggiunta bar
                     if (gamePadState.Buttons.A == ButtonState.Pressed && lastGamePadState.Buttons.A == ButtonState.Released)
                     {
-                        if (cellGrid.getCell(cellGrid.selectedCellIndex).owner == Cell.BY_PLAYER)
+                        if (cellGrid.getCell(cellGrid.selectedCellIndex).owner == Cell.PLAYER_CELL)
                         {
                             cellGrid.getCell(cellGrid.selectedCellIndex).nextBarValue();
                             ScreenManager.AudioManager.playFX("addBar");
@@ -389,10 +389,10 @@ namespace Equitunes
                     // rimozione bar
                     if (gamePadState.Buttons.B == ButtonState.Pressed && lastGamePadState.Buttons.B == ButtonState.Released)
                     {
-                        if (cellGrid.getCell(cellGrid.selectedCellIndex).owner == Cell.BY_PLAYER)
+                        if (cellGrid.getCell(cellGrid.selectedCellIndex).owner == Cell.PLAYER_CELL)
                         {
-                            cellGrid.getCell(cellGrid.selectedCellIndex).barAmount = Cell.NULL_BAR;
-                            cellGrid.getCell(cellGrid.selectedCellIndex).owner = Cell.BY_GRADIENT;
+                            cellGrid.getCell(cellGrid.selectedCellIndex).barAmount = 0;
+                            cellGrid.getCell(cellGrid.selectedCellIndex).owner = Cell.PLAYER_CELL;
                             ScreenManager.AudioManager.playFX("remove");
                         }
                         else
@@ -404,13 +404,13 @@ namespace Equitunes
                     // utilizzo bomba
                     if (gamePadState.Buttons.X == ButtonState.Pressed && lastGamePadState.Buttons.X == ButtonState.Released)
                     {
-                        if (cellGrid.getCell(cellGrid.selectedCellIndex).owner != Cell.BY_PLAYER)
+                        if (cellGrid.getCell(cellGrid.selectedCellIndex).owner != Cell.PLAYER_CELL)
                         {
                             if (bombs > 0)
                             {
-                                cellGrid.getCell(cellGrid.selectedCellIndex).barAmount = Cell.NULL_BAR;
-                                cellGrid.getCell(cellGrid.selectedCellIndex).owner = Cell.BY_PLAYER;
-                                cellGrid.getCell(cellGrid.selectedCellIndex).bombCounter = (int) (BOMB_FRAMES);
+                                cellGrid.getCell(cellGrid.selectedCellIndex).barAmount = 0;
+                                cellGrid.getCell(cellGrid.selectedCellIndex).owner = Cell.PLAYER_CELL;
+                                cellGrid.getCell(cellGrid.selectedCellIndex).bombCounter = (byte) (BOMB_FRAMES);
                                 ScreenManager.AudioManager.playFX("bomb");
                                 bombs--;
                                 bombCounter = 60;
