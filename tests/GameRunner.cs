@@ -25,6 +25,11 @@ namespace Equitunes.Tests
         /// </summary>
         protected const string TITLE = "wait 40\n";
 
+        /// <summary>
+        /// Start, then Main Game: the grid plays.
+        /// </summary>
+        protected const string MAIN_GAME = TITLE + "A\nwait 40\nA\nwait 30\n";
+
         internal Equitunes Game;
         internal TextReader Rest;
 
@@ -41,7 +46,8 @@ namespace Equitunes.Tests
 
         public void Dispose()
         {
-            Game.Dispose();
+            if (Game != null)
+                Game.Dispose();
             if (Directory.Exists(StorageRoot))
                 Directory.Delete(StorageRoot, true);
         }
@@ -74,6 +80,14 @@ namespace Equitunes.Tests
         }
 
         /// <summary>
+        /// The game being played, which the ScreenManager keeps to itself.
+        /// </summary>
+        internal static GameplayScreen GameplayOf(ScreenManager screens)
+        {
+            return ((List<GameScreen>)typeof(ScreenManager).GetField("screens", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screens)).OfType<GameplayScreen>().Single();
+        }
+
+        /// <summary>
         /// The grid of a running game, which GameplayScreen keeps to itself.
         /// </summary>
         internal static CellGrid GridOf(GameplayScreen gameplay)
@@ -82,13 +96,17 @@ namespace Equitunes.Tests
         }
 
         /// <summary>
-        /// Lines drawn after the given text was first printed.
+        /// What was printed after the texts, each found after the one before it.
         /// </summary>
-        internal static string After(string output, string text)
+        internal static string After(string output, params string[] texts)
         {
-            int i = output.IndexOf(text);
-            Assert.True(i >= 0, "never printed: " + text);
-            return output.Substring(i + text.Length);
+            foreach (string text in texts)
+            {
+                int i = output.IndexOf(text);
+                Assert.True(i >= 0, "never printed: " + text);
+                output = output.Substring(i + text.Length);
+            }
+            return output;
         }
 
         class ScriptReader : TextReader
