@@ -101,12 +101,7 @@ namespace Microsoft.Xna.Framework
         {
             base.InsertItem(index, item);
             if (game.initialized) item.Initialize();
-            else game.pending.Add(item);
         }
-
-        protected override void RemoveItem(int index) { game.pending.Remove(this[index]); base.RemoveItem(index); }
-        protected override void SetItem(int index, GameComponent item) { RemoveItem(index); InsertItem(index, item); }
-        protected override void ClearItems() { game.pending.Clear(); base.ClearItems(); }
     }
 
     public class GraphicsDeviceManager
@@ -126,7 +121,6 @@ namespace Microsoft.Xna.Framework
         ContentManager content;
         GraphicsDevice graphicsDevice;
         internal GraphicsDeviceManager graphicsManager;
-        internal List<GameComponent> pending = new List<GameComponent>();
         internal bool initialized;
         bool exitRequested;
         public Game() { components = new GameComponentCollection(this); content = new ContentManager(services); }
@@ -147,7 +141,6 @@ namespace Microsoft.Xna.Framework
             graphicsDevice = graphicsManager == null ? new GraphicsDevice(800, 600)
                 : new GraphicsDevice(graphicsManager.PreferredBackBufferWidth, graphicsManager.PreferredBackBufferHeight);
             Initialize();
-            initialized = true;
 
             string line;
             while (!exitRequested && (line = input.ReadLine()) != null)
@@ -191,10 +184,11 @@ namespace Microsoft.Xna.Framework
             return !exitRequested;
         }
 
-        // Initializes the components in order (also those added meanwhile), then loads content.
+        // Initializes the components in order, then loads content; from here on Add initializes.
         protected virtual void Initialize()
         {
-            while (pending.Count > 0) { GameComponent next = pending[0]; pending.RemoveAt(0); next.Initialize(); }
+            initialized = true;
+            foreach (GameComponent component in new List<GameComponent>(components)) component.Initialize();
             LoadContent();
         }
 
