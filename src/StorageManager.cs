@@ -18,8 +18,8 @@ namespace Equitunes
         /// <summary>
         /// Two difficulty pages of 11 slots: the main game, then time-trial levels 1-10.
         /// </summary>
-        public const int SCORES_PER_PAGE = 11;
-        public const int SCORES = SCORES_PER_PAGE * 2;
+        const int SCORES_PER_PAGE = 11;
+        const int SCORES = SCORES_PER_PAGE * 2;
 
         public struct GameSettings
         {
