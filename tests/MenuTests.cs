@@ -53,7 +53,8 @@ namespace Equitunes.Tests
                 screens => screens.StorageManager.gameSettings.difficulty = 1);
 
             string page = After(output, "HI SCORES - Equituner | main game (max 90000 points in trial mode) | 0000000");
-            Assert.Contains("level 1 | level 6 | not available in trial mode | level 2 | unlock in main game!", page);
+            Assert.Contains("level 1 | 0000000  | level 6 | not available in trial mode | level 2 | unlock in main game! | "
+                + "level 7 | not available in trial mode | level 3 | unlock in main game!", page);
             string closed = After(page, "HI SCORES - Beginner", "HI SCORES - Equituner", "\n");
             Assert.DoesNotContain("HI SCORES", closed);
         }

@@ -26,7 +26,7 @@ namespace Microsoft.Xna.Framework
 
         internal static void RecordString(string text)
         {
-            if (!string.IsNullOrWhiteSpace(text) && !Drawn.Contains(text)) Drawn.Add(text);
+            if (!string.IsNullOrWhiteSpace(text) && (Drawn.Count == 0 || Drawn[Drawn.Count - 1] != text)) Drawn.Add(text);
         }
 
         // Runs the callbacks queued before this frame; those queued meanwhile wait for the next one.
@@ -37,7 +37,7 @@ namespace Microsoft.Xna.Framework
             foreach (Action callback in callbacks) callback();
         }
 
-        // Prints the distinct strings drawn this frame when they differ from the last ones printed.
+        // Prints the strings drawn this frame, a string repeated back to back once, when they differ from the last ones printed.
         internal static void EndFrame()
         {
             string line = string.Join(" | ", Drawn);
