@@ -69,8 +69,8 @@ namespace Equitunes
         {
             if (screenManager == null)
             {
-                // A new SpriteBatch is created on every frame drawn before the screen manager
-                // exists.
+                // A new SpriteBatch is created, and disposed, on every frame drawn before the
+                // screen manager exists.
                 SpriteBatch spriteBatch = new SpriteBatch(this.GraphicsDevice);
                 Rectangle titleSafeArea = this.GraphicsDevice.Viewport.TitleSafeArea;
                 string loading = "Loading ...";
@@ -79,6 +79,7 @@ namespace Equitunes
                 GraphicsDevice.Clear(Color.Black);
                 spriteBatch.DrawString(loadingFont, loading, new Vector2(titleSafeArea.Center.X - loadingFont.MeasureString(loading).X / 2, titleSafeArea.Center.Y), Color.White);
                 spriteBatch.End();
+                spriteBatch.Dispose();
             }
 
             // The real drawing happens inside the screen manager component.

@@ -116,6 +116,8 @@ namespace Equitunes
         public override void UnloadContent()
         {
             content.Unload();
+            renderTarget.Dispose();
+            renderTargetCell.Dispose();
         }
 
         /// <summary>

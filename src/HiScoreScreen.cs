@@ -139,7 +139,7 @@ namespace Equitunes
             //HI SCORES BANNER
             ScreenManager.drawStringBorder(spriteBatch, messageFont,
                 "HI SCORES - " + difficultyDescription[page],
-                new Vector2(focusRectangle.Center.X - (int)(messageFont.MeasureString("HI SCORES - " + difficultyDescription[0]).X / 2), (int)drawingY),
+                new Vector2(focusRectangle.Center.X - (int)(messageFont.MeasureString("HI SCORES - " + difficultyDescription[page]).X / 2), (int)drawingY),
                 hiScoreTitleColor);
 
             drawingY += (int)messageFont.MeasureString("HI SCORES").Y + TITLE_V_SPACE;

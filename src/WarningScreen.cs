@@ -104,9 +104,11 @@ namespace Equitunes
 
 
             float textXGap2 = font2.MeasureString("press").X + 10 + font3.MeasureString("'").X * controllerScale + 7 + font2.MeasureString("to close").X;
-            // The box is as wide as the wider of sentences[0] and the hint row, plus 20 pixels; an
+            // The box is as wide as the widest sentence or the hint row, plus 20 pixels; an
             // empty array makes this index throw.
             float w = font.MeasureString(sentences[0]).X;
+            for (int f = 1; f < sentences.Length; f++)
+                w = Math.Max(w, font.MeasureString(sentences[f]).X);
             int width = (int)((w > textXGap2 ? w : textXGap2) + 20);
             // Gives one row of the first sentence's height to the title and to each sentence, then
             // adds 20 pixels, the hint height and 10 more.

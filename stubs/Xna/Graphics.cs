@@ -66,6 +66,7 @@ namespace Microsoft.Xna.Framework.Graphics
         public int Width { get { return width; } }
         public int Height { get { return height; } }
         public Texture2D GetTexture() { return new Texture2D(device, width, height); }
+        public void Dispose() { }
     }
 
     public class SpriteFont
