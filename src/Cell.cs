@@ -105,7 +105,7 @@ namespace Equitunes
 
             this.points = new MovingAlphaMessage("", cellX, cellY);
 
-            this.setColor((byte)240, (byte)0, (byte)0);
+            this.setColor(240, 0, 0);
             this.setTargetColor(Cell.PLAYER_COLOR);
 
             this.bombCounter = 0;

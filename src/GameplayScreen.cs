@@ -163,8 +163,7 @@ namespace Equitunes
                 if(!cellGrid.hasBeenCleared) ScreenManager.AudioManager.handleSounds(level, cellFrameCounter, cellGrid.currentCellIndex, cellGrid.getCell(cellGrid.currentCellIndex).barAmount, cellGrid.loops, getLevelFrames(), cellGrid.getCell(cellGrid.currentCellIndex).owner);
                 
                 //update cells owner
-                int outcome = 0;
-                outcome = cellGrid.updateCellOwner();
+                int outcome = cellGrid.updateCellOwner();
                 if (outcome == -1) ScreenManager.AudioManager.playFX("barMiss");
                 else if (outcome == 1) ScreenManager.AudioManager.playFX("barOk");
                 //beat bonus, update score
@@ -233,7 +232,7 @@ namespace Equitunes
                                 barOffsetTo = barOffsetFrom + SHADER_SIZE;
                             }
                         }
-                        bgOffset += (float)(Math.PI / (double)(getLevelFrames() * 6 * 4 * SHADER_LOOPS));
+                        bgOffset += (float)(Math.PI / (getLevelFrames() * 6 * 4 * SHADER_LOOPS));
 
                     }
                 }
@@ -241,11 +240,11 @@ namespace Equitunes
                 //update cell frame for next cell update
                 if (cellGrid.hasBeenCleared)
                 {
-                    cellFrameCounter = (byte)((cellFrameCounter = (byte)(cellFrameCounter + 1)) % GRID_CLEAR_CELL_FRAMES);
+                    cellFrameCounter = (byte)((cellFrameCounter + 1) % GRID_CLEAR_CELL_FRAMES);
                 }
                 else
                 {
-                    cellFrameCounter = (byte)((cellFrameCounter = (byte)(cellFrameCounter + 1)) % getLevelFrames());
+                    cellFrameCounter = (byte)((cellFrameCounter + 1) % getLevelFrames());
                 }
 
                 //update next cell bar
@@ -412,7 +411,7 @@ namespace Equitunes
                             {
                                 cellGrid.getCell(cellGrid.selectedCellIndex).barAmount = 0;
                                 cellGrid.getCell(cellGrid.selectedCellIndex).owner = Cell.PLAYER_CELL;
-                                cellGrid.getCell(cellGrid.selectedCellIndex).bombCounter = (byte) (BOMB_FRAMES);
+                                cellGrid.getCell(cellGrid.selectedCellIndex).bombCounter = BOMB_FRAMES;
                                 ScreenManager.AudioManager.playFX("bomb");
                                 bombs--;
                                 bombCounter = 60;
@@ -598,7 +597,7 @@ namespace Equitunes
             // draw time
             if (ScoreManager.gameModeIndex != 0)
             {
-                int time = (90 - (int)Math.Floor((double)(elapsedTime / 60)));
+                int time = 90 - elapsedTime / 60;
 
                 if (!gameOver)
                 {
@@ -621,7 +620,7 @@ namespace Equitunes
             {
                 level++;
                 ScreenManager.AudioManager.playFX("levelUp");
-                newLevelAlphaCounter = (byte) ((newLevelAlphaCounter = (byte) 255));
+                newLevelAlphaCounter = 255;
             }
         }
 
@@ -645,7 +644,7 @@ namespace Equitunes
         public static void drawStringBorder(SpriteBatch spriteBatch, SpriteFont spriteFont, String message, Vector2 position, Color color, byte alpha)
         {
             Vector2 tempPosition = new Vector2(position.X, position.Y);
-            Color tempColor = new Color((byte) 0, (byte) 0, (byte) 0, alpha);
+            Color tempColor = new Color(0, 0, 0, alpha);
 
             tempPosition.X = tempPosition.X + 1;
             spriteBatch.DrawString(spriteFont, message, tempPosition, tempColor);

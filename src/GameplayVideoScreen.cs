@@ -53,7 +53,7 @@ namespace Equitunes
         {
             videoPlayer = new VideoPlayer();
             videoPlayer.IsLooped = true;
-            videoPlayer.Volume = (float)ScreenManager.StorageManager.gameSettings.musicVolume / 10.0f;
+            videoPlayer.Volume = ScreenManager.StorageManager.gameSettings.musicVolume / 10.0f;
             videoPlayer.Play(ScreenManager.GameplayVideo);
         }
 

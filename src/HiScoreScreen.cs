@@ -139,7 +139,7 @@ namespace Equitunes
             //HI SCORES BANNER
             ScreenManager.drawStringBorder(spriteBatch, messageFont,
                 "HI SCORES - " + difficultyDescription[page],
-                new Vector2(focusRectangle.Center.X - (int)(messageFont.MeasureString("HI SCORES - " + difficultyDescription[page]).X / 2), (int)drawingY),
+                new Vector2(focusRectangle.Center.X - (int)(messageFont.MeasureString("HI SCORES - " + difficultyDescription[page]).X / 2), drawingY),
                 hiScoreTitleColor);
 
             drawingY += (int)messageFont.MeasureString("HI SCORES").Y + TITLE_V_SPACE;
@@ -151,7 +151,7 @@ namespace Equitunes
                 ScoreManager.levelScore[Equitunes.LEVEL_MAX_TRIAL_MODE]+" points in trial mode)" : "");
             ScreenManager.drawStringBorder(spriteBatch, messageFont,
                 mainGameString,
-                new Vector2((focusRectangle.Center.X - (int)(messageFont.MeasureString(mainGameString).X / 2)), (int)drawingY),
+                new Vector2((focusRectangle.Center.X - (int)(messageFont.MeasureString(mainGameString).X / 2)), drawingY),
                 modeTitleColor);
 
             drawingY += (int)messageFont.MeasureString(mainGameString).Y + SUB_TITLE_V_SPACE;
@@ -164,13 +164,13 @@ namespace Equitunes
                 message2Font.MeasureString(" " + offsetPlayerName).X) / 2);
             ScreenManager.drawStringBorder(spriteBatch, message2Font,
                 highScoreData.Score[scoreOffset].ToString().PadLeft(7, '0') + " " + offsetPlayerName,
-                new Vector2(LEVEL_X_OFFSET, (int)drawingY), scoreColor);
+                new Vector2(LEVEL_X_OFFSET, drawingY), scoreColor);
 
             if (ScoreManager.newHiScoreLevel==0 && ScoreManager.newHiScoreDifficulty == page)
             {
                 LEVEL_X_OFFSET += (int)(message2Font.MeasureString(highScoreData.Score[scoreOffset].ToString().PadLeft(7, '0') + " " + offsetPlayerName).X + SCORE_H_SPACE);
                 spriteBatch.Draw(ScreenManager.NewBitmap,
-                    new Vector2(LEVEL_X_OFFSET, (int)(drawingY + NEW_BITMAP_V_OFFSET)), newColor);
+                    new Vector2(LEVEL_X_OFFSET, drawingY + NEW_BITMAP_V_OFFSET), newColor);
             }
 
             drawingY += (int)(message2Font.MeasureString(highScoreData.Score[scoreOffset].ToString().PadLeft(7, '0') + " " + offsetPlayerName).Y + TITLE_V_SPACE);
@@ -178,7 +178,7 @@ namespace Equitunes
             /* TIME TRIAL BANNER */
             ScreenManager.drawStringBorder(spriteBatch, messageFont,
                 subTitle,
-                new Vector2((focusRectangle.Center.X - (int)(messageFont.MeasureString(subTitle).X / 2)), (int)drawingY),
+                new Vector2((focusRectangle.Center.X - (int)(messageFont.MeasureString(subTitle).X / 2)), drawingY),
                 modeTitleColor);
 
             drawingY += (int)(messageFont.MeasureString(subTitle).Y + SUB_TITLE_V_SPACE);

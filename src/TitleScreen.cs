@@ -119,14 +119,14 @@ namespace Equitunes
             {
                 // Moving up from entry 0 wraps to the last entry: index 6 in trial mode or 5 in
                 // the full game.
-                selectedVoice = (selectedVoice != 0) ? --selectedVoice : getMenuVoices()-1;
+                selectedVoice = (selectedVoice != 0) ? selectedVoice - 1 : getMenuVoices()-1;
                 this.ScreenManager.AudioManager.playFX("menuVoice");
             }
             if (input.IsNewButtonPress(Buttons.DPadDown, ControllingPlayer, out playerIndex) ||
                 input.IsNewButtonPress(Buttons.LeftThumbstickDown, ControllingPlayer, out playerIndex))
             {
                 // Moving down wraps by modulo; in the full game, 5 becomes 6 % 6 = 0.
-                selectedVoice = (++selectedVoice) % getMenuVoices();
+                selectedVoice = (selectedVoice + 1) % getMenuVoices();
                 this.ScreenManager.AudioManager.playFX("menuVoice");
             }
             if (input.IsNewButtonPress(Buttons.A, ControllingPlayer, out playerIndex))

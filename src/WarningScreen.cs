@@ -30,7 +30,7 @@ namespace Equitunes
 
 
         // Colors
-        Color bgColor = new Color((byte)0, (byte)90, (byte)100, (byte)215);
+        Color bgColor = new Color(0, 90, 100, 215);
         Color titleColor = Color.Red;
         Color messageColor = Color.Yellow;
         Color hintColor = Color.LightSalmon;
@@ -129,7 +129,7 @@ namespace Equitunes
             //Notice
             ScreenManager.drawStringBorder(spriteBatch, font, "Notice",
                 new Vector2(backgroundRectangle.Center.X - font.MeasureString("Notice").X / 2,
-                    (float)(backgroundRectangle.Top + 10)), titleColor, 255);
+                    backgroundRectangle.Top + 10), titleColor, 255);
 
             // Running y position, starting just below the title and advancing by each sentence's
             // own measured height.
