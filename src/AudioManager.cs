@@ -124,8 +124,8 @@ namespace Equitunes
 
         public void handleSounds(int level, int cellFrameCounter, int currentCellIndex, int barAmount, int loops, int frames, int owner)
         {
-            int col = currentCellIndex % 6;
-            int row = currentCellIndex / 6;
+            int col = currentCellIndex % CellGrid.GRID_COLUMNS;
+            int row = currentCellIndex / CellGrid.GRID_COLUMNS;
 
             //frames / 4 = a 16th note
             //frames / 8 = a 32nd note

@@ -119,10 +119,10 @@ namespace Equitunes
             this.gridWidth = (cellBitmap.Width * GRID_COLUMNS) + (SPACE_BETWEEN_COLUMNS * (GRID_COLUMNS - 1));
             this.gridHeight = (cellBitmap.Height * GRID_ROWS) + (SPACE_BETWEEN_ROWS * (GRID_ROWS - 1));
 
-            int tmpCellX = (1280 - this.gridWidth) / 2;
+            int tmpCellX = (Equitunes.VIEWPORT_WIDTH - this.gridWidth) / 2;
             int firstCellX = tmpCellX;
 
-            int tmpCellY = (720 - this.gridHeight) / 2;
+            int tmpCellY = (Equitunes.VIEWPORT_HEIGHT - this.gridHeight) / 2;
 
             int cellYStep = cellBitmap.Height + SPACE_BETWEEN_ROWS;
             int cellXStep = cellBitmap.Width + SPACE_BETWEEN_COLUMNS;
@@ -143,7 +143,7 @@ namespace Equitunes
 
         public void newGameInit(int level, int difficulty)
         {
-            for (int i = 0; i < 24; i++)
+            for (int i = 0; i < GRID_SIZE; i++)
             {
                 this.cellArray[i].initState();
              }

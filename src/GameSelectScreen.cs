@@ -23,7 +23,7 @@ namespace Equitunes
             for (int i = 0; i < 11; i++)
             {
                 menuEntries[i] = new MenuEntry(i == 0 ? "Main Game" :
-                    "Level " + i + "  " + 90 + " Seconds Time Trial");
+                    "Level " + i + "  " + Equitunes.TIME_TRIAL_SECONDS + " Seconds Time Trial");
                 menuEntries[i].Selected += gameSelected;
             }
 

@@ -153,7 +153,7 @@ namespace Equitunes
                 //time elapsing sound, training/survival modes
                 if (ScoreManager.gameModeIndex != 0)
                 {
-                    if (elapsedTime == 90 * 60 - 60 || elapsedTime == 90 * 60 - 120 || elapsedTime == 90 * 60 - 180 || elapsedTime == 90 * 60 - 240 || elapsedTime == 90 * 60 - 300)
+                    if (elapsedTime == Equitunes.TIME_TRIAL_SECONDS * 60 - 60 || elapsedTime == Equitunes.TIME_TRIAL_SECONDS * 60 - 120 || elapsedTime == Equitunes.TIME_TRIAL_SECONDS * 60 - 180 || elapsedTime == Equitunes.TIME_TRIAL_SECONDS * 60 - 240 || elapsedTime == Equitunes.TIME_TRIAL_SECONDS * 60 - 300)
                     {
                         ScreenManager.AudioManager.playFX("clock");
                     }
@@ -164,8 +164,8 @@ namespace Equitunes
                 
                 //update cells owner
                 int outcome = cellGrid.updateCellOwner();
-                if (outcome == -1) ScreenManager.AudioManager.playFX("barMiss");
-                else if (outcome == 1) ScreenManager.AudioManager.playFX("barOk");
+                if (outcome == CellGrid.SOME_CELLS_TURNED_BLUE) ScreenManager.AudioManager.playFX("barMiss");
+                else if (outcome == CellGrid.SOME_CELLS_TURNED_GREEN) ScreenManager.AudioManager.playFX("barOk");
                 //beat bonus, update score
                 int beatBonus = (cellGrid.getRemainingBeats() + 1) * ScoreManager.BEAT_BONUS;
                 if (cellGrid.hasJustBeenCleared())
@@ -173,7 +173,7 @@ namespace Equitunes
                     ScreenManager.AudioManager.playFX("gridClear");
                     ScreenManager.AudioManager.playFX("crash");
                     loopBonusMessage.setMessage(beatBonus.ToString());
-                    updateScore(cellGrid.clearCells(500) + beatBonus);
+                    updateScore(cellGrid.clearCells(ScoreManager.CLEAR_ALL_CELLS_POINTS) + beatBonus);
                 }
 
                 //check level update
@@ -278,7 +278,7 @@ namespace Equitunes
                 {
                     if (ScoreManager.gameModeIndex != 0)
                     {
-                        gameOver = elapsedTime == 90 * 60;
+                        gameOver = elapsedTime == Equitunes.TIME_TRIAL_SECONDS * 60;
                     }
                     if (gameOver)
                     {
@@ -597,7 +597,7 @@ namespace Equitunes
             // draw time
             if (ScoreManager.gameModeIndex != 0)
             {
-                int time = 90 - elapsedTime / 60;
+                int time = Equitunes.TIME_TRIAL_SECONDS - elapsedTime / 60;
 
                 if (!gameOver)
                 {
@@ -669,13 +669,13 @@ namespace Equitunes
 
         public void updateScore(int points)
         {
-            int oldScore = ScoreManager.score / 16000;
+            int oldScore = ScoreManager.score / ScoreManager.POINTS_FOR_BOMB;
             ScoreManager.score += points;
             if (Guide.IsTrialMode && ScoreManager.score > ScoreManager.levelScore[Equitunes.LEVEL_MAX_TRIAL_MODE])
             {
                 ScoreManager.score = ScoreManager.levelScore[Equitunes.LEVEL_MAX_TRIAL_MODE];
             }
-            if(ScoreManager.score / 16000 != oldScore)
+            if(ScoreManager.score / ScoreManager.POINTS_FOR_BOMB != oldScore)
             {
                 ScreenManager.AudioManager.playFX("newBomb");
                 bombs++;
