@@ -197,11 +197,11 @@ namespace Equitunes
 
             //PRESS BUTTONS TO CHANGE PAGE AND EXIT
             String helpText = "use      or        to change page            or      to exit";
-            float backX = focusRectangle.Bottom - ScreenManager.Text2Font.MeasureString("Press").Y - 10;
-            float screenWidth = focusRectangle.Center.X - ScreenManager.Text2Font.MeasureString(helpText).X / 2;
-            float symbolY = backX + 35;
+            float helpY = focusRectangle.Bottom - ScreenManager.Text2Font.MeasureString("Press").Y - 10;
+            float helpX = focusRectangle.Center.X - ScreenManager.Text2Font.MeasureString(helpText).X / 2;
+            float symbolY = helpY + 35;
             spriteBatch.DrawString(ScreenManager.Text2Font, helpText,
-                new Vector2(screenWidth, backX), hintColor);
+                new Vector2(helpX, helpY), hintColor);
             ScreenManager.symbol(" ", 376, symbolY);
             ScreenManager.symbol("!", 452, symbolY);
             ScreenManager.symbol("'", 761, symbolY);

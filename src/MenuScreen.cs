@@ -187,10 +187,10 @@ namespace Equitunes
             SpriteFont text2Font = this.ScreenManager.Text2Font;
             SpriteFont controllerFont = this.ScreenManager.ControllerFont;
 
-            const int BORDER_X = 4;
+            const int ENTRY_SPACE = 4;
             const int FREE_SPACE = 15;
             const int COMMAND_BORDER = 10;
-            const int BORDER_Y = 30;
+            const int BORDER_X = 30;
 
             const float CONTROLLER_SCALE = 0.2f;
             const float CONTROLLER_BUTTON_SCALE = 0.4f;
@@ -199,21 +199,21 @@ namespace Equitunes
             // the hint text (plus a third glyph for menus without changeValue) and border, with 10
             // pixel gaps between them. The panel is sized to fit this hint line rather than the
             // entries.
-            int menuWidth = (int)(BORDER_Y + text2Font.MeasureString("use").X + 10
+            int menuWidth = (int)(BORDER_X + text2Font.MeasureString("use").X + 10
                                       + controllerFont.MeasureString(" ").X * CONTROLLER_SCALE + 10
                                       + text2Font.MeasureString("or").X + 10
                                       + controllerFont.MeasureString("!").X * CONTROLLER_SCALE + 10
                                       + (changeValue ? text2Font.MeasureString("to select a voice and change its value").X : 15 + text2Font.MeasureString("to select a voice to choose").X
-                                                            + controllerFont.MeasureString("'").X * 0.3f) + BORDER_Y);
+                                                            + controllerFont.MeasureString("'").X * 0.3f) + BORDER_X);
 
             // The height starts with the title block and the footer, then the loop adds each
-            // entry's text height plus BORDER_X, which is 4.
+            // entry's text height plus ENTRY_SPACE, which is 4.
             int menuHeight = (int)(COMMAND_BORDER + textFont.MeasureString(menuTitle).Y + FREE_SPACE
                                                      + text2Font.MeasureString("use").Y + COMMAND_BORDER);
 
             for (int i = 0; i < menuEntries.Count; ++i)
             {
-                menuHeight += (int)(text2Font.MeasureString(menuEntries[i].Text).Y + BORDER_X);
+                menuHeight += (int)(text2Font.MeasureString(menuEntries[i].Text).Y + ENTRY_SPACE);
             }
 
             Rectangle titleSafeArea = this.ScreenManager.TitleSafeArea;
@@ -242,26 +242,26 @@ namespace Equitunes
                 menuEntry.Draw(this, new Vector2(this.ScreenManager.TitleSafeArea.Center.X - text2Font.MeasureString(menuEntry.Text).X / 2, y), isSelected, gameTime);
 
                 // adjust for vertical space needed for other menu entries
-                y += (int)(text2Font.MeasureString(menuEntry.Text).Y + BORDER_X);
+                y += (int)(text2Font.MeasureString(menuEntry.Text).Y + ENTRY_SPACE);
             }
 
-            float x = menuRect.Left + BORDER_Y;
-            // yy is the vertical position for the controller glyphs, placed relative to the hint
-            // text's y by half a glyph height at CONTROLLER_BUTTON_SCALE plus 35.
-            float yy = y - controllerFont.MeasureString("'").Y * CONTROLLER_BUTTON_SCALE / 2 + 35;
+            float x = menuRect.Left + BORDER_X;
+            // symbolY is the vertical position for the controller glyphs, placed relative to the
+            // hint text's y by half a glyph height at CONTROLLER_BUTTON_SCALE plus 35.
+            float symbolY = y - controllerFont.MeasureString("'").Y * CONTROLLER_BUTTON_SCALE / 2 + 35;
 
             spriteBatch.DrawString(text2Font, "use", new Vector2(x, y), Color.LightSalmon);
             // After each piece, x moves right by that piece's measured width plus a 10 pixel gap,
             // using the same terms summed in menuWidth.
             x += text2Font.MeasureString("use").X + 10;
 
-            spriteBatch.DrawString(controllerFont, " ", new Vector2(x + 2, yy), Color.White, 0f, new Vector2(0, 0), CONTROLLER_SCALE, SpriteEffects.None, 0f);
+            spriteBatch.DrawString(controllerFont, " ", new Vector2(x + 2, symbolY), Color.White, 0f, new Vector2(0, 0), CONTROLLER_SCALE, SpriteEffects.None, 0f);
             x += controllerFont.MeasureString(" ").X * CONTROLLER_SCALE + 10;
 
             spriteBatch.DrawString(text2Font, "or", new Vector2(x, y), Color.LightSalmon);
             x += text2Font.MeasureString("or").X + 10;
 
-            spriteBatch.DrawString(controllerFont, "!", new Vector2(x, yy), Color.White, 0f, new Vector2(0, 0), CONTROLLER_SCALE, SpriteEffects.None, 0f);
+            spriteBatch.DrawString(controllerFont, "!", new Vector2(x, symbolY), Color.White, 0f, new Vector2(0, 0), CONTROLLER_SCALE, SpriteEffects.None, 0f);
             x += controllerFont.MeasureString("!").X * CONTROLLER_SCALE + 10;
 
             if (changeValue)
@@ -274,7 +274,7 @@ namespace Equitunes
                 x += text2Font.MeasureString("to select a voice").X + 10;
 
                 // The third glyph is drawn at scale 0.35 and 12 pixels higher than the other two.
-                spriteBatch.DrawString(controllerFont, "'", new Vector2(x, yy - 12), Color.White, 0f, new Vector2(0, 0), 0.35f, SpriteEffects.None, 0f);
+                spriteBatch.DrawString(controllerFont, "'", new Vector2(x, symbolY - 12), Color.White, 0f, new Vector2(0, 0), 0.35f, SpriteEffects.None, 0f);
                 x += controllerFont.MeasureString("'").X * 0.35f + 5;
 
                 spriteBatch.DrawString(text2Font, "to choose", new Vector2(x, y), Color.LightSalmon);

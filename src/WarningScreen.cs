@@ -3,7 +3,7 @@
  * own line, and a "press … to close" hint, over a backdrop darkened in step with the screen's
  * fade. The constructor sets the static open flag. HandleInput raises Accepted when menu-select
  * input arrives, then clears the flag and exits the screen. Draw recomputes the box size every
- * frame from the first sentence and the hint row, so the array must hold at least one string.
+ * frame from the sentences and the hint row, so the array must hold at least one string.
  */
 using System;
 using Microsoft.Xna.Framework;
@@ -89,7 +89,7 @@ namespace Equitunes
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
             SpriteFont font = ScreenManager.TextFont;
             SpriteFont font2 = ScreenManager.Text2Font;
-            SpriteFont font3 = ScreenManager.ControllerFont;
+            SpriteFont controllerFont = ScreenManager.ControllerFont;
 
 
             // Darkens the screens underneath to two thirds of the transition alpha, so the
@@ -103,13 +103,13 @@ namespace Equitunes
 
 
 
-            float textXGap2 = font2.MeasureString("press").X + 10 + font3.MeasureString("'").X * controllerScale + 7 + font2.MeasureString("to close").X;
+            float hintWidth = font2.MeasureString("press").X + 10 + controllerFont.MeasureString("'").X * controllerScale + 7 + font2.MeasureString("to close").X;
             // The box is as wide as the widest sentence or the hint row, plus 20 pixels; an
             // empty array makes this index throw.
             float w = font.MeasureString(sentences[0]).X;
             for (int f = 1; f < sentences.Length; f++)
                 w = Math.Max(w, font.MeasureString(sentences[f]).X);
-            int width = (int)((w > textXGap2 ? w : textXGap2) + 20);
+            int width = (int)((w > hintWidth ? w : hintWidth) + 20);
             // Gives one row of the first sentence's height to the title and to each sentence, then
             // adds 20 pixels, the hint height and 10 more.
             int height = (int)(font.MeasureString(sentences[0]).Y * (sentences.Length + 1) + 20 + font2.MeasureString("press").Y) + 10;
@@ -133,41 +133,41 @@ namespace Equitunes
 
             // Running y position, starting just below the title and advancing by each sentence's
             // own measured height.
-            float textCentre = backgroundRectangle.Top + 10 + font.MeasureString("Notice").Y;
+            float y = backgroundRectangle.Top + 10 + font.MeasureString("Notice").Y;
 
             for (int f = 0; f < sentences.Length; f++)
             {
                 ScreenManager.drawStringBorder(spriteBatch, font, sentences[f],
-                new Vector2(backgroundRectangle.Center.X - font.MeasureString(sentences[f]).X / 2, textCentre), messageColor, 255);
-                textCentre += font.MeasureString(sentences[f]).Y;
+                new Vector2(backgroundRectangle.Center.X - font.MeasureString(sentences[f]).X / 2, y), messageColor, 255);
+                y += font.MeasureString(sentences[f]).Y;
             }
 
 
 
             /* Hint */
-            float textXGap = backgroundRectangle.Center.X -
-                (font3.MeasureString("'").X * controllerScale + font2.MeasureString("press to close").X + 17) / 2;
+            float x = backgroundRectangle.Center.X -
+                (controllerFont.MeasureString("'").X * controllerScale + font2.MeasureString("press to close").X + 17) / 2;
 
             // Leaves a 10-pixel gap above the hint. The hint's start x was centred on the glyph's
             // scaled width plus "press to close" plus 17 pixels of spacing.
-            textCentre += 10;
+            y += 10;
 
 
             // The controller glyph is drawn at 0.35 scale, so its y is raised by half its scaled
             // height and lowered 18 pixels to line up with the hint text.
-            float verticalController = textCentre - font3.MeasureString("'").Y * controllerScale / 2 + 18;
+            float symbolY = y - controllerFont.MeasureString("'").Y * controllerScale / 2 + 18;
 
-            spriteBatch.DrawString(font2, "press ", new Vector2(textXGap, textCentre), hintColor);
+            spriteBatch.DrawString(font2, "press ", new Vector2(x, y), hintColor);
             // Steps past "press" plus 12 pixels, because the trailing space in "press " is not
             // measured.
-            textXGap += font2.MeasureString("press").X + 12;
+            x += font2.MeasureString("press").X + 12;
 
-            spriteBatch.DrawString(font3, "'", new Vector2(textXGap, verticalController), Color.White, 0f, new Vector2(0,0),
+            spriteBatch.DrawString(controllerFont, "'", new Vector2(x, symbolY), Color.White, 0f, new Vector2(0,0),
                 controllerScale, SpriteEffects.None, 0);
 
             // Steps past the scaled glyph plus a 7-pixel gap before drawing "to close".
-            textXGap += font3.MeasureString("'").X * controllerScale + 7;
-            spriteBatch.DrawString(font2, "to close", new Vector2(textXGap, textCentre), hintColor);
+            x += controllerFont.MeasureString("'").X * controllerScale + 7;
+            spriteBatch.DrawString(font2, "to close", new Vector2(x, y), hintColor);
 
 
 
